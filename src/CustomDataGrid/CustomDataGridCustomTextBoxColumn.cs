@@ -329,6 +329,7 @@ namespace CustomDataGrid
 
 
 			base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
+			currentRow = rowNum;
 			if(controlEvent != null)
 			{
 				controlEvent(textBoxControl, args);
@@ -348,6 +349,8 @@ namespace CustomDataGrid
 			textBoxControl.Size = new Size(textBoxControl.Width,TextBox.Height);
 			TextBox.Size = new Size(0,0);
 			textBoxControl.Visible = true;
+			this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(HandleScroll);
+			this.DataGridTableStyle.DataGrid.Scroll += new EventHandler(HandleScroll);
 			textBoxControl.Focus();							
 			if(focusControlEvent!=null)
 			{
@@ -360,8 +363,8 @@ namespace CustomDataGrid
 		{
 			textBoxControl.Text = TextBox.Text;
 			textBoxControl.TextModified=false;
-			// currentRow is taken on focus, so the row passed with the modified and leave events
-			// is the row that was current when the editor got focus.
+			// Edit takes currentRow when it opens a cell; focus takes it again from the grid's
+			// current cell, for the modified and leave events.
 			currentRow = ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).CurrentCell.RowNumber;
 			if(focusControlEvent!=null)
 			{
@@ -472,8 +475,7 @@ namespace CustomDataGrid
 		}
 
 		/// <summary>
-		/// KeyDown is not detached here, so its handler stays attached to the control after this
-		/// call.
+		/// Frees the editor control from this column, so it can serve another grid.
 		/// </summary>
 		public void DetachEvents()
 		{
@@ -484,6 +486,7 @@ namespace CustomDataGrid
 				textBoxControl.TextChanged -= new EventHandler(CustomTextBoxTextChanged);
 				textBoxControl.LostFocus -= new EventHandler(CustomTextBoxLostFocus);
 				textBoxControl.KeyPress -= new KeyPressEventHandler(CustomTextBoxKeyPress);
+				textBoxControl.KeyDown -= new KeyEventHandler(CustomTextBoxKeyDown);
 				textBoxControl.LocationChanged -= new EventHandler(CustomTextBoxLocationChanged);
 				textBoxControl.MouseUp -= new MouseEventHandler(CustomTextBoxMouseUp);
 			}

@@ -82,12 +82,12 @@ namespace CustomDataGrid
 			}
 		}
 
-		private CustomDataGrid.ControlFocusEvent ControlFocusEvent;
+		private ControlFocusEvent ControlFocusEvent;
 
 		/// <summary>
 		/// Attached to a named delegate in the DBDataGrid Class, it is for setting the focus time.
 		/// </summary>
-		public event CustomDataGrid.ControlFocusEvent DisableEnableEdit
+		public event ControlFocusEvent DisableEnableEdit
 		{
 			add
 			{
@@ -102,7 +102,7 @@ namespace CustomDataGrid
 		/// Event to get the enter event from the contained control as well
 		/// as to set the selectedText and such
 		/// </summary>
-		public event CustomDataGrid.ControlEvent ControlEnter;
+		public event ControlEvent ControlEnter;
 
 		/// <summary>
 		/// Returns the spin control for this cell.
@@ -386,6 +386,8 @@ namespace CustomDataGrid
 			this.TextBox.Visible = false;
 			
 			spinControl.Visible = true;
+			this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(HandleScroll);
+			this.DataGridTableStyle.DataGrid.Scroll += new EventHandler(HandleScroll);
 
 			// Check to see if the text box's value is within the bounds of the spincontrol's value.
 			// Then load the value and if not don't load the value.

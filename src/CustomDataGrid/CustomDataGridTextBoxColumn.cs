@@ -106,6 +106,8 @@ namespace CustomDataGrid
 			set
 			{
 				hAlignment = value;
+				// The base Edit aligns the editor to the column's Alignment.
+				this.Alignment = value;
 				// Maps the edit alignment to the draw alignment used when painting, so display and
 				// editing line up; any value other than Center or Right falls back to Near.
 				if (hAlignment == HorizontalAlignment.Center)

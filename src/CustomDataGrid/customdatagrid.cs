@@ -432,6 +432,9 @@ namespace CustomDataGrid
                 TextBox.Visible = false;
                 // This clears the text that the SelectedIndexChanged handler just copied in.
                 TextBox.Text = string.Empty;
+                // Mono's DataGrid takes this change for an edit and would write the empty text into
+                // the row when the cell is left.
+                ((DataGridTextBox)TextBox).IsInEditOrNavigateMode = true;
                 comboBoxControl.Visible = true;
                 maskingPanel.Location = comboBoxControl.Location;
                 maskingPanel.Visible = true;
@@ -706,6 +709,7 @@ namespace CustomDataGrid
                 comboBoxControl.KeyDown -= new KeyEventHandler(ComboBoxKeyDown);
                 comboBoxControl.SelectedValueChanged -= new EventHandler(ComboBoxValueChanged);
                 comboBoxControl.Enter -= new EventHandler(ComboBoxEnter);
+                comboBoxControl.GotFocus -= new EventHandler(ComboBoxGotFocus);
 
                 comboBoxControl.Parent = null;
                 // Restores the height captured in the constructor and unparents the combo box, so
@@ -756,5 +760,98 @@ namespace CustomDataGrid
         }
     }
 
+    /// <summary>
+    /// The grid that hosts the custom columns. It holds the text heights they measure for the row
+    /// being painted and hands them the grid's rows, whose heights they fit to the text.
+    /// </summary>
+    public class CustomDataGrid : DataGrid
+    {
+        public bool isLeaveOccured;
+        public int currentLeaveRow;
+        public int currentLeaveColumn;
+
+        public ArrayList RowHeights { get; set; } = new ArrayList();
+        public bool TextStringChanged { get; set; }
+        public bool DataSourceModified { get; set; }
+        public int DataGridHeight { get; set; }
+
+        public int PrefRowHeight
+        {
+            get
+            {
+                return PreferredRowHeight;
+            }
+        }
+
+        /// <summary>
+        /// The column of the current cell, or -1 while the grid has no data to edit.
+        /// </summary>
+        public int SelectedColumn
+        {
+            get
+            {
+                return ListManager == null ? -1 : CurrentCell.ColumnNumber;
+            }
+        }
+
+        /// <summary>
+        /// The columns hide their editors on Scroll, which Mono's DataGrid does not raise.
+        /// </summary>
+        protected override void GridVScrolled(object sender, ScrollEventArgs se)
+        {
+            base.GridVScrolled(sender, se);
+            OnScroll(EventArgs.Empty);
+        }
+
+        protected override void GridHScrolled(object sender, ScrollEventArgs se)
+        {
+            base.GridHScrolled(sender, se);
+            OnScroll(EventArgs.Empty);
+        }
+
+        public bool SelectedRowsContains(int row)
+        {
+            return IsSelected(row);
+        }
+
+        /// <summary>
+        /// Fills the list with the grid's row objects, indexed by row number. DataGrid keeps them
+        /// in its non-public DataGridRows property; setting a row's Height resizes that row.
+        /// </summary>
+        public void CalculateHeights(ref ArrayList heightsList)
+        {
+            PropertyInfo rows = typeof(DataGrid).GetProperty("DataGridRows", BindingFlags.Instance | BindingFlags.NonPublic);
+            heightsList = new ArrayList((ICollection)rows.GetValue(this, null));
+        }
+
+        /// <summary>
+        /// Sets yPos to the top of the row in the grid's client coordinates, as the rows stand now.
+        /// </summary>
+        public void GetRowLocation(int rowIndex, ref int yPos, ref ArrayList heightsList)
+        {
+            if (heightsList == null || heightsList.Count == 0)
+            {
+                CalculateHeights(ref heightsList);
+            }
+            yPos = GetCellBounds(rowIndex, 0).Y;
+        }
+
+        /// <summary>
+        /// Sets DataGridHeight to the total height of the grid's rows.
+        /// </summary>
+        public void ResetHeight()
+        {
+            ArrayList heights = new ArrayList();
+            CalculateHeights(ref heights);
+            DataGridHeight = 0;
+            foreach (object row in heights)
+            {
+                DataGridHeight += (int)row.GetType().GetProperty(CustomDataGridTextBoxColumn.HEIGHT_PROPERTY).GetValue(row, null);
+            }
+        }
+    }
+
     public delegate void FormatCellEventHandler(object sender, DataGridFormatCellEventArgs e);
+    public delegate void ControlFocusEvent(object sender);
+    public delegate void ControlEvent(object sender, EventArgs e);
 }
