@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using CustomDataGrid;
-using CustomNumericUpDown;
 using CustomTextBox;
 
 namespace Example

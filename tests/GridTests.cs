@@ -73,6 +73,11 @@ namespace CustomDataGrid.Tests
 			Events.Add(e.Row + " " + e.EditString);
 		}
 
+		public void LogModified(object sender, DataGridFormatCellEventArgs e)
+		{
+			Events.Add("modified " + e.Row);
+		}
+
 		public void Open(int row, int column)
 		{
 			Grid.CurrentCell = new DataGridCell(row, column);
@@ -290,7 +295,7 @@ namespace CustomDataGrid.Tests
 		{
 			using (Host host = new Host("first", "second"))
 			{
-				host.Note.DatagridHasModified += delegate(object sender, DataGridFormatCellEventArgs e) { host.Events.Add("modified " + e.Row); };
+				host.Note.DatagridHasModified += host.LogModified;
 				host.Note.CurrentCellLeave += host.Log;
 				host.Open(1, 0);
 				Assert.True(host.Rich.Visible);
@@ -355,7 +360,7 @@ namespace CustomDataGrid.Tests
 		{
 			using (Host host = new Host("first", "second"))
 			{
-				host.Qty.DatagridHasModified += delegate(object sender, DataGridFormatCellEventArgs e) { host.Events.Add("modified " + e.Row); };
+				host.Qty.DatagridHasModified += host.LogModified;
 				host.Qty.ChangeSpinValue += host.Log;
 				host.Open(1, 3);
 				host.Events.Clear();
@@ -413,7 +418,7 @@ namespace CustomDataGrid.Tests
 						host.Events.Add("format " + e.Row);
 					}
 				};
-				host.Done.DatagridHasModified += delegate(object sender, DataGridFormatCellEventArgs e) { host.Events.Add("modified " + e.Row); };
+				host.Done.DatagridHasModified += host.LogModified;
 				host.Open(1, 2);
 				Assert.Equal(new string[] { "format 1", "modified 1" }, host.Events.GetRange(0, 2));
 			}
