@@ -103,15 +103,36 @@ namespace CustomDataGrid.Tests
 			return Grid.GetCellBounds(row, 0).Height;
 		}
 
-		public Color Pixel(int row, int column)
+		public Bitmap Snapshot()
 		{
 			Grid.Refresh();
-			using (Bitmap bitmap = new Bitmap(Grid.Width, Grid.Height))
+			Bitmap bitmap = new Bitmap(Grid.Width, Grid.Height);
+			Grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, Grid.Size));
+			return bitmap;
+		}
+
+		public Color Pixel(int row, int column)
+		{
+			using (Bitmap bitmap = Snapshot())
 			{
-				Grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, Grid.Size));
 				Rectangle cell = Grid.GetCellBounds(row, column);
 				return bitmap.GetPixel(cell.Right - 2, cell.Bottom - 2);
 			}
+		}
+
+		public static bool Any(Bitmap bitmap, Rectangle area, Predicate<Color> match)
+		{
+			for (int x = area.Left; x < area.Right; x++)
+			{
+				for (int y = area.Top; y < area.Bottom; y++)
+				{
+					if (match(bitmap.GetPixel(x, y)))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
 		}
 
 		public void Dispose()
@@ -166,6 +187,10 @@ namespace CustomDataGrid.Tests
 				foreach (int column in new int[] { 0, 2, 3, 4 })
 				{
 					Assert.Equal(Color.Navy.ToArgb(), host.Pixel(1, column).ToArgb());
+				}
+				using (Bitmap bitmap = host.Snapshot())
+				{
+					Assert.True(Host.Any(bitmap, host.Grid.GetCellBounds(1, 0), delegate(Color c) { return c.ToArgb() == Color.White.ToArgb(); }));
 				}
 				Assert.DoesNotContain("1 ", host.Events);
 				Assert.Contains("0 ", host.Events);
@@ -467,15 +492,7 @@ namespace CustomDataGrid.Tests
 				host.Code.GetCellImage(0, ref g, ref bounds);
 				g.Dispose();
 
-				bool drawn = false;
-				for (int x = 0; x < bitmap.Width; x++)
-				{
-					for (int y = 0; y < bitmap.Height; y++)
-					{
-						drawn |= bitmap.GetPixel(x, y).GetBrightness() < 0.5;
-					}
-				}
-				Assert.True(drawn);
+				Assert.True(Host.Any(bitmap, bounds, delegate(Color c) { return c.GetBrightness() < 0.5; }));
 			}
 		}
 
