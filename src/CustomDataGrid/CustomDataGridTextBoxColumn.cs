@@ -106,8 +106,6 @@ namespace CustomDataGrid
 			set
 			{
 				hAlignment = value;
-				// The base Edit aligns the editor to the column's Alignment.
-				this.Alignment = value;
 				// Maps the edit alignment to the draw alignment used when painting, so display and
 				// editing line up; any value other than Center or Right falls back to Near.
 				if (hAlignment == HorizontalAlignment.Center)
@@ -475,13 +473,13 @@ namespace CustomDataGrid
 			string str = value.ToString();
 			textBoxEnterString = str;
 
-			base.TextBox.TextAlign = this.hAlignment;
 			// Reset the multiline textbox option
 			this.TextBox.Multiline = adjustHeight;
 
-			// Base Edit is called last so the alignment and multiline settings above are in place
-			// when the editor shows.
+			// Base Edit aligns the editor to the column's Alignment, so the edit alignment is
+			// applied after it.
 			base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
+			base.TextBox.TextAlign = this.hAlignment;
 		}
 		#endregion
 
