@@ -161,9 +161,16 @@ namespace CustomDataGrid.Tests
 		{
 			using (Host host = new Host("short", Host.LONG_TEXT, "short too"))
 			{
-				Assert.True(host.RowHeight(1) > host.Grid.PrefRowHeight);
+				int longHeight = host.RowHeight(1);
+				Assert.True(longHeight > host.Grid.PrefRowHeight);
 				Assert.Equal(host.Grid.PrefRowHeight, host.RowHeight(0));
 				Assert.Equal(host.Grid.PrefRowHeight, host.RowHeight(2));
+
+				host.Table.Rows[1]["Note"] = Host.LONG_TEXT + " " + Host.LONG_TEXT;
+				host.Grid.Refresh();
+				host.Table.Rows[1]["Note"] = Host.LONG_TEXT;
+				host.Grid.Refresh();
+				Assert.Equal(longHeight, host.RowHeight(1));
 
 				host.Table.Rows[1]["Note"] = "short now";
 				host.Grid.Refresh();
@@ -376,6 +383,9 @@ namespace CustomDataGrid.Tests
 				Assert.Equal(2, host.Spin.Value);
 				host.Open(2, 3);
 				Assert.Equal(2, host.Spin.Value);
+				host.Spin.Increment = 0.5m;
+				host.Open(0, 3);
+				Assert.Equal(3, host.Spin.Value);
 				Assert.Empty(host.Events);
 			}
 		}
@@ -416,9 +426,11 @@ namespace CustomDataGrid.Tests
 				host.Open(0, 4);
 				Assert.Equal(3, host.Combo.Items.Count);
 				Assert.Equal("Blue", host.Combo.SelectedItem);
+				typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host.Combo, new object[] { EventArgs.Empty });
 				host.Open(1, 4);
 				Assert.Equal(0, host.Combo.SelectedIndex);
 				Assert.Equal("leave 0", host.Events[0]);
+				Assert.DoesNotContain("commit 1 0", host.Events);
 
 				host.Events.Clear();
 				host.Combo.SelectedIndex = 2;

@@ -101,7 +101,10 @@ namespace CustomDataGrid
             }
             else
             {
-                base.Paint(g, bounds, source, rowNum, new SolidBrush(this.DataGridTableStyle.SelectionBackColor), foreBrush, alignToRight);
+                using (Brush selectionBrush = new SolidBrush(this.DataGridTableStyle.SelectionBackColor))
+                {
+                    base.Paint(g, bounds, source, rowNum, selectionBrush, foreBrush, alignToRight);
+                }
                 
             }
 

@@ -166,7 +166,10 @@ namespace CustomDataGrid
 				
 				// Selected rows get the table style's selection colour and white text, and no
 				// format event is raised for them.
-				g.FillRectangle(new SolidBrush(this.DataGridTableStyle.SelectionBackColor), bounds);
+				using(Brush selectionBrush = new SolidBrush(this.DataGridTableStyle.SelectionBackColor))
+				{
+					g.FillRectangle(selectionBrush, bounds);
+				}
 
 				//serializing return type to string because it returns a Date column so no NullText 
 				//will get paint if this type cast was not used.
@@ -198,7 +201,7 @@ namespace CustomDataGrid
 
 				RowHeights.Add(height);//Adding the heights of Rows
 
-				g.DrawString(stringValue, TextBox.Font, new SolidBrush(Color.White), BoundRect, strFormat);
+				g.DrawString(stringValue, TextBox.Font, Brushes.White, BoundRect, strFormat);
 				
 			}
 			else
@@ -218,7 +221,7 @@ namespace CustomDataGrid
 					setCellEventHandler(this, e);
 				}
 
-				g.FillRectangle(new SolidBrush(Color.White),bounds);
+				g.FillRectangle(Brushes.White,bounds);
 
 				//serializing return type to string because it returns a Date column so no NullText 
 				//will get paint if this type cast was not used.
@@ -249,7 +252,7 @@ namespace CustomDataGrid
 
 				((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataGridHeight = 0;
 
-				g.DrawString(stringValue, TextBox.Font, new SolidBrush(Color.Black), BoundRect, strFormat);
+				g.DrawString(stringValue, TextBox.Font, Brushes.Black, BoundRect, strFormat);
 
 				isPainted=true;
 			}			
@@ -261,10 +264,11 @@ namespace CustomDataGrid
 			}
 			// Height bookkeeping is reset once the last data row has been painted. With an empty
 			// table this never runs, since no row is painted.
-			if(rowNum == dataTable.Rows.Count - 1)
+			if(rowNum == source.Count - 1)
 			{
 				ResetHeight();	
 			}
+			strFormat.Dispose();
 		}
 
 		private void HandleScroll(object sender, EventArgs e)

@@ -228,7 +228,10 @@ namespace CustomDataGrid
 			{
 				Object val = this.GetColumnValueAtRow(source, rowNum);
 				string displayStr = val.ToString();
-				g.FillRectangle(new SolidBrush(this.DataGridTableStyle.SelectionBackColor), bounds);
+				using(Brush selectionBrush = new SolidBrush(this.DataGridTableStyle.SelectionBackColor))
+				{
+					g.FillRectangle(selectionBrush, bounds);
+				}
 				// Text height stuff;
 				float height = g.MeasureString(displayStr, this.TextBox.Font, Width, format).Height;
 				int textHeight =  (int)Math.Ceiling(height);
@@ -243,7 +246,7 @@ namespace CustomDataGrid
 				// Each painted cell adds exactly one height, so the list has one entry per column
 				// when the last column paints.
 				RowHeights.Add(textHeight);
-				g.DrawString(val.ToString(), this.DataGridTableStyle.DataGrid.Font, new SolidBrush(Color.White), xPos, yPos);
+				g.DrawString(val.ToString(), this.DataGridTableStyle.DataGrid.Font, Brushes.White, xPos, yPos);
 			}
 			else
 			{
@@ -276,6 +279,7 @@ namespace CustomDataGrid
 			{			
 				UpdateRowHeight(rowNum);
 			}
+			format.Dispose();
 		}
 		#endregion
 
@@ -393,7 +397,7 @@ namespace CustomDataGrid
 			// Then load the value and if not don't load the value.
 			if(this.TextBox.Text != String.Empty && decimal.Parse(this.TextBox.Text) >= spinControl.Minimum
 				&& decimal.Parse(this.TextBox.Text) <= spinControl.Maximum
-				&& ((int.Parse(this.TextBox.Text) - (int)spinControl.Minimum) % (int)spinControl.Increment == 0))
+				&& ((decimal.Parse(this.TextBox.Text) - spinControl.Minimum) % spinControl.Increment == 0))
 			{
 				// LoadingValue is raised while loading so the control can tell loading apart from
 				// a user change.

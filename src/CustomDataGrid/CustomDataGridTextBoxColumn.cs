@@ -338,9 +338,10 @@ namespace CustomDataGrid
 					propertyInfoHeight.SetValue(heightClassObject, temp, null);
 				}
 				// Handle the case in which it needs to get bigger or smaller respecting the default table style row height
+				// and never below the tallest cell
 				else if((temp < heightValue && heightValue > ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight)|| (heightValue < ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight))
 				{
-					propertyInfoHeight.SetValue(heightClassObject, ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight, null);
+					propertyInfoHeight.SetValue(heightClassObject, Math.Max(temp, ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight), null);
 				}
 			}
 			catch 
@@ -726,7 +727,8 @@ namespace CustomDataGrid
 			RectangleF param = new RectangleF(bounds.X, bounds.Y, Width, this.TextBox.Height);
 			int textHeight =  (int)Math.Ceiling(g.MeasureString(displayText, this.TextBox.Font, Width, format).Height);
 			
-			g.DrawString(displayText, this.TextBox.Font, new SolidBrush(Color.Black), param, format);
+			g.DrawString(displayText, this.TextBox.Font, Brushes.Black, param, format);
+			format.Dispose();
 		}
     }
 }

@@ -414,11 +414,13 @@ namespace CustomDataGrid
             // is.
             if (comboBoxControl.Items.Count > 0)
             {
+                // A click or key press that changed nothing must not mark this selection as user-made.
+                isSave = false;
                 if (TextBox.Text == string.Empty)
                 {
                     // Setting SelectedIndex raises SelectedIndexChanged and SelectedValueChanged.
                     // Those handlers copy the item text into TextBox and raise
-                    // DatagridHasModified. ComtComboChoices is not raised, because isSave is still
+                    // DatagridHasModified. ComtComboChoices is not raised, because isSave is
                     // false.
                     comboBoxControl.SelectedIndex = 0;
                 }
@@ -455,7 +457,7 @@ namespace CustomDataGrid
 
             // The grid's DataSource must be a DataTable, or this cast throws.
             DataTable table = (DataTable)((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSource;
-            if(currentRow == table.Rows.Count - 1)
+            if(currentRow == source.Count - 1)
             {   
                 ResetHeight();
             }
@@ -488,7 +490,10 @@ namespace CustomDataGrid
 
             if (((CustomDataGrid)this.DataGridTableStyle.DataGrid).SelectedRowsContains(rowNum))
 			{
-                g.FillRectangle((System.Drawing.Brush)(new SolidBrush(this.DataGridTableStyle.SelectionBackColor)), bounds);
+                using (Brush selectionBrush = new SolidBrush(this.DataGridTableStyle.SelectionBackColor))
+                {
+                    g.FillRectangle(selectionBrush, bounds);
+                }
 
 				Object obj = GetColumnValueAtRow(source, rowNum);
 				String objString;
@@ -521,7 +526,7 @@ namespace CustomDataGrid
 
 				// Selected rows get white text on the selection colour, and the format handler is
 				// not consulted.
-				g.DrawString(objString, TextBox.Font, (System.Drawing.Brush)(new SolidBrush(Color.White)), drawClipRect, drawFormat);
+				g.DrawString(objString, TextBox.Font, Brushes.White, drawClipRect, drawFormat);
 			} 
 			else
             {
@@ -531,7 +536,7 @@ namespace CustomDataGrid
                     dataGridControl = this.DataGridTableStyle.DataGrid;
                 }
 
-                g.FillRectangle((System.Drawing.Brush)(new SolidBrush(Color.White)), bounds);
+                g.FillRectangle(Brushes.White, bounds);
                 Object obj = GetColumnValueAtRow(source, rowNum);
                 String objString;
 
@@ -574,7 +579,7 @@ namespace CustomDataGrid
                 // text box font, whatever TextFont or ForeBrush the handler set. A handler must
                 // not set BackBrush to null, or FillRectangle throws.
                 g.FillRectangle(args.BackBrush, bounds.X , bounds.Y, bounds.Width, bounds.Height);
-                g.DrawString(objString, TextBox.Font, (System.Drawing.Brush)(new SolidBrush(Color.Black)), drawClipRect, drawFormat);
+                g.DrawString(objString, TextBox.Font, Brushes.Black, drawClipRect, drawFormat);
 
                 isPainted = true;
 			}
@@ -587,7 +592,7 @@ namespace CustomDataGrid
                 RowHeights.Clear();
             }
 
-            if (rowNum == table.Rows.Count - 1)
+            if (rowNum == source.Count - 1)
             {
                 ResetHeight();
             }
