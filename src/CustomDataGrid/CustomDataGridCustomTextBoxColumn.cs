@@ -135,7 +135,7 @@ namespace CustomDataGrid
 		{
 			// Paint casts the grid's DataSource straight to a DataTable, so this column only works
 			// when the grid is bound to a DataTable; any other source throws here.
-			DataTable dataTable = (DataTable)((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSource ;
+			DataTable dataTable = (DataTable)this.DataGridTableStyle.DataGrid.DataSource ;
 
 			// Column 0 starts a new RowHeights list for each row. Each later column then appends
 			// its measured height, so all columns must be painted in order within a row.
@@ -276,7 +276,7 @@ namespace CustomDataGrid
 			if(textBoxControl.Visible)
 			{
 				textBoxControl.Hide();
-				textBoxControl.Height = ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).PrefRowHeight;
+				textBoxControl.Height = ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight;
 			}
 		}
 		/// <summary>
@@ -289,7 +289,7 @@ namespace CustomDataGrid
 
 			if(textBoxControl.TextModified)//text has been changed
 			{
-                ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
+                ((CustomDataGrid)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
 				textBoxEnterString = textBoxControl.Text;
 				textBoxControl.TextModified = false;
 				DataGridFormatCellEventArgs ev = new DataGridFormatCellEventArgs(currentRow, currentColumn);
@@ -326,7 +326,7 @@ namespace CustomDataGrid
 			}
 
 			// A SelectedColumn of -1 on the grid stops editing even for editable cells.
-			if(((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).SelectedColumn == -1)
+			if(((CustomDataGrid)this.DataGridTableStyle.DataGrid).SelectedColumn == -1)
 			{
 				return;
 			}
@@ -347,7 +347,7 @@ namespace CustomDataGrid
 			// modification only for edits made during this session.
 			textBoxEnterString = textBoxControl.Text;
 			textBoxControl.TextModified=false;
-			((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).TextStringChanged = false;
+			((CustomDataGrid)this.DataGridTableStyle.DataGrid).TextStringChanged = false;
 			textBoxControl.Parent = TextBox.Parent;
 			textBoxControl.Location = TextBox.Location;			
 			textBoxControl.Size = new Size(textBoxControl.Width,TextBox.Height);
@@ -369,7 +369,7 @@ namespace CustomDataGrid
 			textBoxControl.TextModified=false;
 			// Edit takes currentRow when it opens a cell; focus takes it again from the grid's
 			// current cell, for the modified and leave events.
-			currentRow = ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).CurrentCell.RowNumber;
+			currentRow = ((CustomDataGrid)this.DataGridTableStyle.DataGrid).CurrentCell.RowNumber;
 			if(focusControlEvent!=null)
 			{
 				focusControlEvent(textBoxControl);
@@ -382,7 +382,7 @@ namespace CustomDataGrid
 		}
 		private void CustomTextBoxTextChanged(object sender, EventArgs e)
 		{
-			((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).DataSourceModified = true;
+			((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSourceModified = true;
 			
 			if(focusControlEvent!=null)
 			{
@@ -397,14 +397,14 @@ namespace CustomDataGrid
 		/// </summary>
 		private void CustomTextBoxLostFocus(object sender, EventArgs e)
 		{
-            ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).isLeaveOccured = true;
+            ((CustomDataGrid)this.DataGridTableStyle.DataGrid).isLeaveOccured = true;
 
 			textBoxControl.Hide();
-			textBoxControl.Height = ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).PrefRowHeight;
+			textBoxControl.Height = ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight;
 
 			if(textBoxControl.TextModified && this.ReadOnly == false)//text has been changed
 			{
-                ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
+                ((CustomDataGrid)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
 				textBoxEnterString = textBoxControl.Text;
 				textBoxControl.TextModified = false;
 				DataGridFormatCellEventArgs ev = new DataGridFormatCellEventArgs(currentRow, currentColumn);
@@ -425,7 +425,7 @@ namespace CustomDataGrid
 		{
 			// Keystrokes are swallowed when the shared editor is used while another column is
 			// current, or when this column is read-only.
-			if ( ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).CurrentCell.ColumnNumber != currentColumn || this.ReadOnly )
+			if ( ((CustomDataGrid)this.DataGridTableStyle.DataGrid).CurrentCell.ColumnNumber != currentColumn || this.ReadOnly )
 			{
 				e.Handled = true;
 			}
@@ -439,7 +439,7 @@ namespace CustomDataGrid
 
 		private void CustomTextBoxKeyDown(object sender, KeyEventArgs e) 
 		{
-			if( ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).CurrentCell.ColumnNumber != currentColumn || this.ReadOnly)
+			if( ((CustomDataGrid)this.DataGridTableStyle.DataGrid).CurrentCell.ColumnNumber != currentColumn || this.ReadOnly)
 			{
 				e.Handled = true;
 			}
@@ -453,7 +453,7 @@ namespace CustomDataGrid
 		{
 			if(textBoxControl.TextModified && this.ReadOnly == false)//text has been changed
 			{
-                ((CustomDataGrid)(object)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
+                ((CustomDataGrid)this.DataGridTableStyle.DataGrid).TextStringChanged = true;
 				textBoxEnterString = textBoxControl.Text;
 				textBoxControl.TextModified = false;
 				DataGridFormatCellEventArgs ev = new DataGridFormatCellEventArgs(currentRow, currentColumn);

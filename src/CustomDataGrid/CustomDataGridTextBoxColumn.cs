@@ -685,7 +685,7 @@ namespace CustomDataGrid
 		public void GetCellImage(int rowNum, ref Graphics g, ref Rectangle bounds)
 		{
 			// The currency manager comes from the grid's binding context for its data source.
-			CurrencyManager source = (CurrencyManager) ((CustomDataGrid)this.DataGridTableStyle.DataGrid).BindingContext[((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSource];
+			CurrencyManager source = (CurrencyManager) this.DataGridTableStyle.DataGrid.BindingContext[this.DataGridTableStyle.DataGrid.DataSource];
 			StringFormat format = new StringFormat();
 			
 			if(this.Alignment == HorizontalAlignment.Left)

@@ -456,7 +456,7 @@ namespace CustomDataGrid
             }
 
             // The grid's DataSource must be a DataTable, or this cast throws.
-            DataTable table = (DataTable)((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSource;
+            DataTable table = (DataTable)this.DataGridTableStyle.DataGrid.DataSource;
             if(currentRow == source.Count - 1)
             {   
                 ResetHeight();
@@ -478,7 +478,7 @@ namespace CustomDataGrid
         /// <param name="alignToRight"></param>
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
         {
-            DataTable table = (DataTable)((CustomDataGrid)this.DataGridTableStyle.DataGrid).DataSource;
+            DataTable table = (DataTable)this.DataGridTableStyle.DataGrid.DataSource;
 
             // Column 0 starts a new list for the row. The heights then build up as columns paint
             // left to right. This relies on every column of a row painting in order before the
