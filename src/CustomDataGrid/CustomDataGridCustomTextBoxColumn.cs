@@ -497,7 +497,7 @@ namespace CustomDataGrid
 		}
 		/// <summary>
 		/// heightsList entries are read through reflection via HEIGHT_PROPERTY. The editor is moved
-		/// to the row top plus 3 pixels, and while focused it is resized to the row height minus 3.
+		/// to the row top plus CELL_OFFSET pixels, and while focused it is resized to the row height minus CELL_OFFSET.
 		/// Every exception is swallowed.
 		/// </summary>
 		public void ChangeLocation(ref ArrayList heightsList)
@@ -526,15 +526,15 @@ namespace CustomDataGrid
 						{
 							if(textBoxControl.Focused)
 							{
-								textBoxControl.Height = height-3;
+								textBoxControl.Height = height - CELL_OFFSET;
 							}
 						}
 
-						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + 3));
+						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + CELL_OFFSET));
 					}
 					else
 					{
-						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + 3));
+						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + CELL_OFFSET));
 					}				
 				}						
 			}

@@ -531,7 +531,7 @@ namespace CustomDataGrid
 
 					// Centres the control in the row, plus one pixel; for yPos 100, height 40 and
 					// control 20, Y is 111.
-					spinControl.Location = new Point(spinControl.Location.X, yPos + heightValue/2 - spinControl.Height/2 + 1);
+					spinControl.Location = new Point(spinControl.Location.X, yPos + heightValue/2 - spinControl.Height/2 + NUM_OFFSET);
 				}
 				else
 				{	// Fix for row height = 0 issue

@@ -519,9 +519,8 @@ namespace CustomDataGrid
 		{
 			try
 			{
-				// 0x14 is the Windows virtual-key code for Caps Lock; the result is read and
-				// discarded here.
-				GetKeyState(0x14);
+				// The result is read and discarded here.
+				GetKeyState((int)Keys.CapsLock);
 			}
 			catch (Exception)
 			{

@@ -753,8 +753,8 @@ namespace CustomDataGrid
                     if (maskingPanel != null)
                     {
                         maskingPanel.Location = comboBoxControl.Location;
-                        // The mask is kept 3 pixels shorter than the row's stored height.
-                        maskingPanel.Height = boxHeight - 3;
+                        // The mask is kept CELL_OFFSET pixels shorter than the row's stored height.
+                        maskingPanel.Height = boxHeight - CELL_OFFSET;
                     }
                 }
                 else
