@@ -522,7 +522,7 @@ namespace CustomDataGrid
 					{
 						PropertyInfo heightProperty = heightsList[currentRow].GetType().GetProperty(HEIGHT_PROPERTY);
 						int height = (int)heightProperty.GetValue(heightsList[currentRow], null);
-						if(height > textBoxControl.Height || height < textBoxControl.Height)
+						if(height != textBoxControl.Height)
 						{
 							if(textBoxControl.Focused)
 							{
@@ -538,9 +538,8 @@ namespace CustomDataGrid
 					}				
 				}						
 			}
-			catch(Exception e)
+			catch(Exception)
 			{
-				e.Message.ToString();
 			}
 		}
 		

@@ -240,13 +240,12 @@ namespace CustomDataGrid
 				int yPos = bounds.Y + (bounds.Height / 2) - (this.DataGridTableStyle.DataGrid.Font.Height / 2);
 				SizeF sizeF = g.MeasureString(displayStr, this.DataGridTableStyle.DataGrid.Font);
 				float floatWidth = sizeF.Width;
-				SizeF sizeF2 = g.MeasureString(displayStr, this.DataGridTableStyle.DataGrid.Font);
 				int textWidth = (int)floatWidth;
 				int xPos = bounds.X + ((bounds.Width - textWidth) / 2);
 				// Each painted cell adds exactly one height, so the list has one entry per column
 				// when the last column paints.
 				RowHeights.Add(textHeight);
-				g.DrawString(val.ToString(), this.DataGridTableStyle.DataGrid.Font, Brushes.White, xPos, yPos);
+				g.DrawString(displayStr, this.DataGridTableStyle.DataGrid.Font, Brushes.White, xPos, yPos);
 			}
 			else
 			{
@@ -334,7 +333,6 @@ namespace CustomDataGrid
 			spinControl.Hide();
 			// Height is reset because multi-row cells may have made the control taller.
 			spinControl.Height = ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight;
-			DataGridFormatCellEventArgs args = new DataGridFormatCellEventArgs(this.currentRow, this.currentColumn, this.spinControl.Value.ToString());
 		}
 		#endregion
 		

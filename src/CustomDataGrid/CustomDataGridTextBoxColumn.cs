@@ -724,7 +724,6 @@ namespace CustomDataGrid
 			// Drawn in the column width and the editor height, in black, whatever the selection
 			// state.
 			RectangleF param = new RectangleF(bounds.X, bounds.Y, Width, this.TextBox.Height);
-			int textHeight =  (int)Math.Ceiling(g.MeasureString(displayText, this.TextBox.Font, Width, format).Height);
 			
 			g.DrawString(displayText, this.TextBox.Font, Brushes.Black, param, format);
 			format.Dispose();
