@@ -504,10 +504,10 @@ namespace CustomDataGrid
 		{
 			try
 			{
-				int level = 0;
+				int yPos = 0;
 				if(textBoxControl != null)
 				{
-					GetRowLocation(currentRow, ref level, ref heightsList);
+					GetRowLocation(currentRow, ref yPos, ref heightsList);
 
 					if(textBoxEnterString==null)
 					{
@@ -530,11 +530,11 @@ namespace CustomDataGrid
 							}
 						}
 
-						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + CELL_OFFSET));
+						textBoxControl.Location = new Point(textBoxControl.Location.X, (yPos + CELL_OFFSET));
 					}
 					else
 					{
-						textBoxControl.Location = new Point(textBoxControl.Location.X, (level + CELL_OFFSET));
+						textBoxControl.Location = new Point(textBoxControl.Location.X, (yPos + CELL_OFFSET));
 					}				
 				}						
 			}

@@ -253,25 +253,25 @@ namespace CustomDataGrid
 				string displayStr = val.ToString();
 				// The host may change the back brush through SetNumCellFormat; the text is still
 				// drawn in black.
-				DataGridFormatCellEventArgs args2 = new DataGridFormatCellEventArgs(rowNum, currentColumn, this.DataGridTableStyle.DataGrid.Font, backBrush, foreBrush);
+				DataGridFormatCellEventArgs args = new DataGridFormatCellEventArgs(rowNum, currentColumn, this.DataGridTableStyle.DataGrid.Font, backBrush, foreBrush);
 				if(SetNumCellFormatEvent != null)
 				{
-					SetNumCellFormatEvent(this, args2);
+					SetNumCellFormatEvent(this, args);
 				}
-				g.FillRectangle(args2.BackBrush, bounds.X, bounds.Y, bounds.Width, bounds.Height );
+				g.FillRectangle(args.BackBrush, bounds.X, bounds.Y, bounds.Width, bounds.Height );
 				// Text height stuff;
 				SizeF size = g.MeasureString(displayStr, this.TextBox.Font, Width, format);
-				int textHeight2 =  (int)Math.Ceiling(size.Height);
-				RowHeights.Add(textHeight2);
+				int textHeight =  (int)Math.Ceiling(size.Height);
+				RowHeights.Add(textHeight);
 				Font font = this.DataGridTableStyle.DataGrid.Font;
-				int yPos2 = bounds.Y + (bounds.Height / 2) - (font.Height / 2);
+				int yPos = bounds.Y + (bounds.Height / 2) - (font.Height / 2);
 
 				// Hack for auto width;
 				SizeF sizeF = g.MeasureString(displayStr, font);
 				float floatWidth = sizeF.Width;
 				int textWidth = (int)floatWidth;
 				int xPos = bounds.X + ((bounds.Width - textWidth) / 2);
-				g.DrawString(displayStr, font, Brushes.Black, xPos, yPos2);
+				g.DrawString(displayStr, font, Brushes.Black, xPos, yPos);
 			}
 			// Only the last column fits the row, once all heights for it have been collected.
 			if(currentColumn == (table.Columns.Count -1))
@@ -309,12 +309,12 @@ namespace CustomDataGrid
 			// listeners.
 			spinControl.TextModified = false;
 			
-			DataGridFormatCellEventArgs args3 = new DataGridFormatCellEventArgs(this.currentRow, this.currentColumn);
+			DataGridFormatCellEventArgs modifiedArgs = new DataGridFormatCellEventArgs(this.currentRow, this.currentColumn);
 			if(DataGridNumSaveEvent != null)
 			{
 				// Listeners are told about the save before the new value goes out through
 				// ChangeSpinValue.
-				DataGridNumSaveEvent(this, args3);
+				DataGridNumSaveEvent(this, modifiedArgs);
 			}
 
 			if (ChangeSpinValueEvent != null)

@@ -305,7 +305,7 @@ namespace CustomDataGrid
 			// height as it is.
 			try
 			{
-				int temp = 0;
+				int tallestHeight = 0;
 				ArrayList heights = new ArrayList();
 				this.CalculateHeight(ref heights);
 				// The list from CalculateHeights is indexed by row, so rowNum must be a valid row.
@@ -327,21 +327,21 @@ namespace CustomDataGrid
 				for(int i = 0; i < RowHeights.Count; i++)
 				{
 					int currHeight = (int)RowHeights[i];
-					if(currHeight > temp)
+					if(currHeight > tallestHeight)
 					{
-						temp = currHeight;
+						tallestHeight = currHeight;
 					}
 				}
 				// Handle the greater than case toAdjust the row height up
-				if(temp  > heightValue)
+				if(tallestHeight  > heightValue)
 				{
-					propertyInfoHeight.SetValue(heightClassObject, temp, null);
+					propertyInfoHeight.SetValue(heightClassObject, tallestHeight, null);
 				}
 				// Handle the case in which it needs to get bigger or smaller respecting the default table style row height
 				// and never below the tallest cell
-				else if((temp < heightValue && heightValue > ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight)|| (heightValue < ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight))
+				else if((tallestHeight < heightValue && heightValue > ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight)|| (heightValue < ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight))
 				{
-					propertyInfoHeight.SetValue(heightClassObject, Math.Max(temp, ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight), null);
+					propertyInfoHeight.SetValue(heightClassObject, Math.Max(tallestHeight, ((CustomDataGrid)this.DataGridTableStyle.DataGrid).PrefRowHeight), null);
 				}
 			}
 			catch 
@@ -374,46 +374,46 @@ namespace CustomDataGrid
 			try
 			{
 				Graphics tempGraphic = null;
-				SizeF param;
+				SizeF textSize;
 
-				StringFormat temp = null;
+				StringFormat format = null;
 				// Comparing a StringFormat to an empty string is never true, so only null builds a
 				// format from the column's Alignment.
 				if(alignment == null || alignment.Equals(String.Empty))
 				{
-					temp = new StringFormat();
+					format = new StringFormat();
 					if(this.Alignment == HorizontalAlignment.Left)
 					{
-						temp.Alignment = StringAlignment.Near;
+						format.Alignment = StringAlignment.Near;
 					}
 					else if(this.Alignment == HorizontalAlignment.Center)
 					{
-						temp.Alignment = StringAlignment.Center;
+						format.Alignment = StringAlignment.Center;
 					}
 					else
 					{
-						temp.Alignment = StringAlignment.Far;
+						format.Alignment = StringAlignment.Far;
 					}
 				}
 				else
 				{
-					temp = alignment;
+					format = alignment;
 				}
 				// If the graphics is null then create and destroy graphics so ensure we aren't leaving resources lying around
 				if(graphics == null)
 				{
 					tempGraphic = activeControl.CreateGraphics();
-					param = tempGraphic.MeasureString(activeControl.Text, activeControl.Font, activeControl.Width, temp);
+					textSize = tempGraphic.MeasureString(activeControl.Text, activeControl.Font, activeControl.Width, format);
 					tempGraphic.Dispose();
 				}
 				// Just use the current graphics environment that was passed in	to crate the graphic envioronment
 				else
 				{
 					tempGraphic = graphics;
-					param = tempGraphic.MeasureString(activeControl.Text, activeControl.Font, activeControl.Width, temp);
+					textSize = tempGraphic.MeasureString(activeControl.Text, activeControl.Font, activeControl.Width, format);
 				}
 				// Rounded up so text is never clipped; a measured 17.2 gives 18.
-				return (int)Math.Ceiling(param.Height);	
+				return (int)Math.Ceiling(textSize.Height);	
 			}
 			catch
 			{
@@ -723,9 +723,9 @@ namespace CustomDataGrid
 			}
 			// Drawn in the column width and the editor height, in black, whatever the selection
 			// state.
-			RectangleF param = new RectangleF(bounds.X, bounds.Y, Width, this.TextBox.Height);
+			RectangleF textRect = new RectangleF(bounds.X, bounds.Y, Width, this.TextBox.Height);
 			
-			g.DrawString(displayText, this.TextBox.Font, Brushes.Black, param, format);
+			g.DrawString(displayText, this.TextBox.Font, Brushes.Black, textRect, format);
 			format.Dispose();
 		}
     }

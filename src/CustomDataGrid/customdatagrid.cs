@@ -728,17 +728,16 @@ namespace CustomDataGrid
         /// another cell's size, this will move the textbox relative to the increased
         /// height of the row.
         /// </summary>
-        /// <param name="heights"></param>
+        /// <param name="heightsList"></param>
         /// <returns></returns>
         public void ChangeLocation(ref ArrayList heightsList)
         {
-            // This local height shadows the field and receives the top of currentRow from
-            // GetRowLocation.
-            int height = 0;
+            // Receives the top of currentRow from GetRowLocation.
+            int yPos = 0;
 
             if (comboBoxControl != null)
             {
-                GetRowLocation(currentRow, ref height, ref heightsList);
+                GetRowLocation(currentRow, ref yPos, ref heightsList);
 
                 // currentRow must already have been set by Edit. At its initial -1, this index
                 // throws.
@@ -748,7 +747,7 @@ namespace CustomDataGrid
                     // HEIGHT_PROPERTY.
                     PropertyInfo pi = heightsList[currentRow].GetType().GetProperty(HEIGHT_PROPERTY);
                     int boxHeight = (int)pi.GetValue(heightsList[currentRow], null);
-                    comboBoxControl.Location = new Point(comboBoxControl.Location.X, height + COMBO_OFFSET);
+                    comboBoxControl.Location = new Point(comboBoxControl.Location.X, yPos + COMBO_OFFSET);
 
                     if (maskingPanel != null)
                     {
@@ -759,7 +758,7 @@ namespace CustomDataGrid
                 }
                 else
                 {
-                    comboBoxControl.Location = new Point(comboBoxControl.Location.X, height + COMBO_OFFSET);
+                    comboBoxControl.Location = new Point(comboBoxControl.Location.X, yPos + COMBO_OFFSET);
                 }
             }
         }
