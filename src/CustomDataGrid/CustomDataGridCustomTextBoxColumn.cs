@@ -497,7 +497,8 @@ namespace CustomDataGrid
 		}
 		/// <summary>
 		/// heightsList entries are read through reflection via HEIGHT_PROPERTY. The editor is moved
-		/// to the row top plus CELL_OFFSET pixels, and while focused it is resized to the row height minus CELL_OFFSET.
+		/// to the row top plus CELL_OFFSET pixels, and while focused it is resized to the row
+		/// height minus CELL_OFFSET.
 		/// Every exception is swallowed.
 		/// </summary>
 		public void ChangeLocation(ref ArrayList heightsList)

@@ -8,13 +8,13 @@ using System.Windows.Forms;
 namespace CustomDataGrid
 {
 	/// <summary>
-	/// Extends the functionality of the default CustomDataGridColumn.
+	/// Subclass of the text column that shows a CustomNumericUpDown over the cell while editing
+	/// and draws values centred when not.
 	/// </summary>
 	public class CustomDataGridNumUpDownColumn : CustomDataGridTextBoxColumn
 	{
 		/// <summary>
-		/// Subclass of the text column that shows a CustomNumericUpDown over the cell while editing
-		/// and draws values centred when not.
+		/// Pixels that ChangeLocation puts the spin control below the centre of its row.
 		/// </summary>
 		private const int NUM_OFFSET = 1;
 		private CustomNumericUpDown.CustomNumericUpDown spinControl;

@@ -47,7 +47,7 @@ namespace CustomDataGrid
 		private FormatCellEventHandler SetCellFormatEvent;
 
 		/// <summary>
-		/// Used for DataGridNumUpDownColumn and DataGridCheckBoxColumn
+		/// Used for CustomDataGridNumUpDownColumn, CustomDataGridCustomTextBoxColumn and CustomDataGridComboBoxColumn
 		/// </summary>
 		protected bool isInheritTextBox = false;
 
@@ -94,7 +94,7 @@ namespace CustomDataGrid
 		private HorizontalAlignment hAlignment;
 		
 		/// <summary>
-		/// Used for setting/gettinga CustomDataGridTextDoxColumns alignment property
+		/// Used for setting/getting a CustomDataGridTextBoxColumn's alignment property
 		/// </summary>
 		/// <returns></returns>
 		public HorizontalAlignment DataAlignment

@@ -229,7 +229,7 @@ namespace CustomDataGrid
 
         #endregion
 
-        #region Accesssors
+        #region Accessors
 
         public int ComboBoxHeight
         {
